@@ -178,11 +178,11 @@ namespace VelleVex
         }
 
         /// <summary>
-        /// Reads a toolbar value through RFunct, shows it in a message box, then exits.
+        /// Reads a toolbar value through ReadValue, shows it in a message box, then exits.
         /// </summary>
         private static void P_Exited(object sender, EventArgs e)
         {
-            string val = RFunct.ReadValue(Microsoft.Win32.Registry.CurrentUser, @"HKEY_CURRENT_USER\SOFTWARE\Autodesk\AutoCAD LT\R21\ACADLT-E001:409\Profiles\<<Unnamed Profile>>\Toolbars", "ELDLT.ED_TEXT");
+            string val = ReadValue(Microsoft.Win32.Registry.CurrentUser, @"HKEY_CURRENT_USER\SOFTWARE\Autodesk\AutoCAD LT\R21\ACADLT-E001:409\Profiles\<<Unnamed Profile>>\Toolbars", "ELDLT.ED_TEXT");
             MessageBox.Show(val);
             Application.Exit();
         }
