@@ -199,12 +199,15 @@ namespace VelleVex
                 try
                 {
                     rk.SetValue(KeyName, Value);
-                    rk.Close();
                 }
                 catch (Exception)
                 {
 
 
+                }
+                finally
+                {
+                    rk.Close();
                 }
             }
         }
@@ -225,6 +228,10 @@ namespace VelleVex
             catch (Exception)
             {
                 return null;
+            }
+            finally
+            {
+                rk.Close();
             }
         }
     }
