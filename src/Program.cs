@@ -85,10 +85,10 @@ namespace VelleVex
 
                 string menuLoaded = ReadValue(Microsoft.Win32.Registry.CurrentUser, @"Software\VelleVex\Settings\2.21.02", "MenuLoaded");
 
-                FileInfo dllFolder = new FileInfo(Assembly.GetExecutingAssembly().Location);
+                FileInfo assemblyFile = new FileInfo(Assembly.GetExecutingAssembly().Location);
 
                 XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc.Load(dllFolder.Directory.FullName + @"\ELLTCustomSettings.config");
+                xmlDoc.Load(assemblyFile.Directory.FullName + @"\ELLTCustomSettings.config");
                 // GetElementsByTagName matches VARIABLE elements at any depth, and names are
                 // compared in lower case, so the first "EL_INSUNITS" also matches. If there is no
                 // match, the scripts get the unit commands with an empty value. A node without
