@@ -6,9 +6,7 @@ namespace System.Windows
 {
     public enum WindowState
     {
-        Normal,
-        Minimized,
-        Maximized
+        Normal
     }
 
     public class Window : System.Windows.Controls.ContentControl
